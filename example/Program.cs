@@ -26,7 +26,6 @@ public class Host
         ("right", XInput.Direction.dRight), ("start", XInput.Button.start)
     };
 
-    public string scene;
     public MenuHandler menu;
     public Timer timer;
     public Controller2 controller2;
@@ -72,6 +71,9 @@ public class Host
                 }
                 held[pad].Add(inputs[index].input);
             }
+        }
+        for(int pad = 0; pad < 2; pad++)
+        {
             XInput.SetPad(pad, held[pad].OfType<XInput.Button>(), held[pad].OfType<XInput.Trigger>(),
                 held[pad].OfType<XInput.Direction>().LastOrDefault());
         }
@@ -87,7 +89,7 @@ public class Host
     {
         frame++;
         Time.time = frame / framesPerSecond;
-        foreach(GameObject script in scripts.ToArray())
+        foreach(GameObject script in scripts)
         {
             script.SendMessage("Update");
         }
@@ -125,7 +127,6 @@ public class Host
             default:
                 throw new ArgumentException("unknown scene: " + sceneName);
         }
-        scene = sceneName;
         foreach(GameObject script in scripts)
         {
             script.SendMessage("Start");

@@ -2,6 +2,7 @@
 // the members that src/, the start in example/ and the tests call, doing their plain work so that
 // the game's own code runs.
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.EventSystems;
 
@@ -59,14 +60,11 @@ namespace UnityEngine
         /// </summary>
         public void SendMessage(string methodName)
         {
-            foreach(Component component in components.ToArray())
+            foreach(MonoBehaviour script in components.OfType<MonoBehaviour>())
             {
-                MethodInfo method = component.GetType().GetMethod(methodName,
+                MethodInfo method = script.GetType().GetMethod(methodName,
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if(component is MonoBehaviour && method != null)
-                {
-                    method.Invoke(component, null);
-                }
+                method?.Invoke(script, null);
             }
         }
     }
