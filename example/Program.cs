@@ -198,7 +198,7 @@ public class Host
         if(controller2 != null)
         {
             IEnumerable<int> shown = Enumerable.Range(0, 13).Where(i => controller2.fromach[i].gameObject.activeSelf);
-            return "Controller2 | \"" + controller2.text.text + "\" | shown " + names(shown)
+            return "Controller2 | \"" + controller2.text.text + "\" | shown " + Names(shown)
                 + " | score " + controller2.score + " sub " + controller2.localScore;
         }
         string text = "Main | time " + timer.timeText.text + player(timer.controller1) + player(timer.controller2);
@@ -214,7 +214,7 @@ public class Host
         text += " score " + controller.scoreText.text + " sub " + controller.subScoreText.text;
         text += shown("gut", controller.gut) + shown("scheisse", controller.scheisse);
         IEnumerable<int> pressed = Enumerable.Range(0, 9).Where(i => controller.button[i].pressed);
-        text += " pressed " + names(pressed);
+        text += " pressed " + Names(pressed);
         return text + (XInput.Rumbling(controller.player - 1) ? " rumble" : "");
     }
 
@@ -226,7 +226,7 @@ public class Host
     /// <summary>
     /// Input names joined by "+", in the order of the scripts' xinput enums; "-" for none.
     /// </summary>
-    private static string names(IEnumerable<int> indices)
+    public static string Names(IEnumerable<int> indices)
     {
         string joined = string.Join("+", indices.Select(i => inputs[i].name));
         return joined == "" ? "-" : joined;

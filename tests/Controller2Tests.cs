@@ -16,7 +16,7 @@ public class Controller2Tests
         host.Step("0.1 - -");
         for(int hit = 1; hit <= 3; hit++)
         {
-            host.Step("0.1 - " + ControllerTests.held(player.objectives));
+            host.Step("0.1 - " + Host.Names(player.objectives));
             host.Step("0.1 - -");
             Assert.Equal(hit / 3, player.score);
             Assert.Equal(hit % 3, player.localScore);

@@ -6,14 +6,6 @@ public class ControllerTests
     private static readonly string[] labels = { "A", "B", "X", "Y", "LB", "RB", "LT", "RT", "PadUP" };
 
     /// <summary>
-    /// The combination as the start's input names, such as "a+lt".
-    /// </summary>
-    public static string held(int[] objectives)
-    {
-        return string.Join("+", objectives.Select(i => Host.inputs[i].name));
-    }
-
-    /// <summary>
     /// Starts a match and runs the countdown with the first player at that difficulty.
     /// </summary>
     private static Controller play(Host host, int difficulty)
@@ -36,7 +28,7 @@ public class ControllerTests
         {
             Assert.Equal(objectives.Contains(i), player.button[i].gameObject.activeSelf);
         }
-        host.Step("0.1 " + held(objectives) + " -");
+        host.Step("0.1 " + Host.Names(objectives) + " -");
         Assert.True(player.gut.activeSelf);
         Assert.True(player.button[objectives[0]].pressed);
         Assert.Equal(0, player.localScore);
@@ -54,7 +46,7 @@ public class ControllerTests
         host.Step("4 - -");
         Controller player = host.timer.controller2;
         int extra = Enumerable.Range(0, 9).First(i => i != player.objectives[0]);
-        host.Step("0.1 - " + held(player.objectives) + "+" + Host.inputs[extra].name);
+        host.Step("0.1 - " + Host.Names(player.objectives) + "+" + Host.inputs[extra].name);
         Assert.True(player.scheisse.activeSelf);
         Assert.False(player.gut.activeSelf);
         Assert.True(XInput.Rumbling(1));
@@ -70,7 +62,7 @@ public class ControllerTests
         Host host = new Host("Main");
         host.Step("1 - -");
         Controller player = host.timer.controller1;
-        host.Step("0.5 " + held(player.objectives) + " -");
+        host.Step("0.5 " + Host.Names(player.objectives) + " -");
         Assert.False(player.gut.activeSelf);
         host.Step("0.5 - -");
         Assert.Equal(0, player.localScore);
@@ -85,7 +77,7 @@ public class ControllerTests
         Controller player = play(host, 1);
         for(int hit = 1; hit <= 6; hit++)
         {
-            host.Step("0.1 " + held(player.objectives) + " -");
+            host.Step("0.1 " + Host.Names(player.objectives) + " -");
             host.Step("0.4 - -");
             Assert.Equal(hit < 6 ? 1 : 2, player.difficulty);
             Assert.Equal(hit / 3, player.score);
