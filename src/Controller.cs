@@ -162,7 +162,7 @@ public class Controller : MonoBehaviour
         {
             launchScheisse = true;
             haslaunchedScheisse = false;
-            winOrFail = 1;
+            winOrFail = (int)gutScheisse.gut;
             scheisseTime = 0.3f;
             // The hit is only scored once all nine in-game inputs are released. Until then this
             // block repeats every frame and the feedback restarts.
@@ -237,7 +237,7 @@ public class Controller : MonoBehaviour
             }
             launchScheisse = true;
             haslaunchedScheisse = false;
-            winOrFail = 0;
+            winOrFail = (int)gutScheisse.scheisse;
             scheisseTime = 0.5f;
         }
         // Runs every frame until scheisseTime has passed, and it hides the combination panel
