@@ -441,43 +441,43 @@ public class Controller : MonoBehaviour
         {
             switch(objectives[i])
             {
-                case 0:
+                case (int)xinput.a:
                     qteText.text += "A";
                     break;
-                case 1:
+                case (int)xinput.b:
                     qteText.text += "B";
                     break;
-                case 2:
+                case (int)xinput.x:
                     qteText.text += "X";
                     break;
-                case 3:
+                case (int)xinput.y:
                     qteText.text += "Y";
                     break;
-                case 4:
+                case (int)xinput.lb:
                     qteText.text += "LB";
                     break;
-                case 5:
+                case (int)xinput.rb:
                     qteText.text += "RB";
                     break;
-                case 6:
+                case (int)xinput.lt:
                     qteText.text += "LT";
                     break;
-                case 7:
+                case (int)xinput.rt:
                     qteText.text += "RT";
                     break;
-                case 8:
+                case (int)xinput.padU:
                     qteText.text += "PadUP";
                     break;
-                case 9:
+                case (int)xinput.padD:
                     qteText.text += "PadDOWN";
                     break;
-                case 10:
+                case (int)xinput.padL:
                     qteText.text += "PadLEFT";
                     break;
-                case 11:
+                case (int)xinput.padR:
                     qteText.text += "PadRIGHT";
                     break;
-                case 12:
+                case (int)xinput.start:
                     qteText.text += "START";
                     break;
             }

@@ -267,43 +267,43 @@ public class Controller2 : MonoBehaviour
         {
             switch(objectives[i])
             {
-                case 0:
+                case (int)xinput.a:
                     text.text += "A";
                     break;
-                case 1:
+                case (int)xinput.b:
                     text.text += "B";
                     break;
-                case 2:
+                case (int)xinput.x:
                     text.text += "X";
                     break;
-                case 3:
+                case (int)xinput.y:
                     text.text += "Y";
                     break;
-                case 4:
+                case (int)xinput.lb:
                     text.text += "LB";
                     break;
-                case 5:
+                case (int)xinput.rb:
                     text.text += "RB";
                     break;
-                case 6:
+                case (int)xinput.lt:
                     text.text += "LT";
                     break;
-                case 7:
+                case (int)xinput.rt:
                     text.text += "RT";
                     break;
-                case 8:
+                case (int)xinput.padU:
                     text.text += "PadUP";
                     break;
-                case 9:
+                case (int)xinput.padD:
                     text.text += "PadDOWN";
                     break;
-                case 10:
+                case (int)xinput.padL:
                     text.text += "PadLEFT";
                     break;
-                case 11:
+                case (int)xinput.padR:
                     text.text += "PadRIGHT";
                     break;
-                case 12:
+                case (int)xinput.start:
                     text.text += "START";
                     break;
             }
